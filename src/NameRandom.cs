@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System;
+
+public class NameRandom : MonoBehaviour
+{
+	public static NameRandom Instance;
+	public TextAsset TextFile;
+	private string[] stringLines;
+
+	void Awake()
+	{
+		Instance = this;
+	}
+	void OnDestroy()
+	{
+		Instance = null;
+	}
+	public void Reset()
+	{
+		needRest = true;
+	}
+	private List<int> indexs = new List<int>();
+	private bool needRest = true;
+	/// <summary>
+	/// Hands out names without repeats until the pool is empty, then refills it. Reset forces a
+	/// refill. With no TextFile it returns "".
+	/// </summary>
+	public string GetAName()
+	{
+		if (stringLines == null && TextFile)
+		{
+			string txt = TextFile.text.Replace("\r", "");
+			stringLines = txt.Split('\n');
+        }
+		if(stringLines != null)
+		{
+			if (needRest || indexs.Count == 0){
+				indexs.Clear();
+				for (int i = 0; i < stringLines.Length; ++i)
+				{
+					indexs.Add(i);
+				}
+				needRest = false;
+			}
+			int index = UnityEngine.Random.Range(0, indexs.Count);
+			string name = stringLines[indexs[index]];
+			indexs.RemoveAt(index);
+			return name;
+        }
+
+        return "";
+	}
+}
