@@ -441,7 +441,7 @@ public class CubeMananger : MonoBehaviour
                 {
                     score4Ui.SetActive(true);
                     double s = player.score / maxScore * 100;
-                    score4.text = $"{i * 3 + 1}     {player.name} {s:F}%";
+                    score4.text = $"{i + 1}     {player.name} {s:F}%";
                 }
                 else
                 {

@@ -157,6 +157,7 @@ public class CubePlayer : MonoBehaviour
             // This seeds the inside/outside state that the first CheckCombineNewArea compares
             // against.
             isNowInMesh = rm.IsInBound(pos);
+            isDead = false;
             runOnce = false;
 			return;
 		}
@@ -310,6 +311,7 @@ public class CubePlayer : MonoBehaviour
 						plyer.isDead = true;
                         killNumber++;
                         killTotalNumber++;
+                        ShowkillText();
                         if (isAi == false)
                         {
                             CubeMananger.Instance.ShowKillTips(plyer.color);

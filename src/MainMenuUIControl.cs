@@ -102,6 +102,25 @@ public class MainMenuUIControl : MonoBehaviour
         input.gameObject.SetActive(true);
         startbtn.SetActive(true);
         roleSet.transform.localPosition = Vector3.down * 0.6f;
+        PlayerPrefs.SetInt("playerId", roleId);
+    }
+
+    /// <summary>
+    /// Called by the skin buttons: an unlocked skin becomes the previewed one; a locked one changes
+    /// nothing.
+    /// </summary>
+    public void SelectRole(int id)
+    {
+        if (!XSingleton<UnlockManager>.Instance.Boxes[id].IsUnlock)
+        {
+            return;
+        }
+        roleId = id;
+        for (int i = 0; i < roleSet.transform.childCount; ++i)
+        {
+            roleSet.transform.GetChild(i).gameObject.SetActive(i == roleId);
+        }
+        XSingleton<ADVManager>.Instance.Skin_Select_Click();
     }
     /// <summary>
     /// Discards the previewed skin and shows the saved one again.
