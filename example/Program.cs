@@ -12,13 +12,6 @@ using UnityEngine.UI;
 /// </summary>
 public static class Commands
 {
-    /// <summary>The handlers that the scenes' buttons and toggle are wired to.</summary>
-    static readonly string[] handlers =
-    {
-        "GotoPlay", "OpenSelectRole", "SelectRole", "SaveSelectRole", "CloseSelectRole", "OnClickSettingBtn",
-        "OnShakeSettingToogle", "OnClickNoAdsBtn", "ClickAdd", "ClickGiveUp", "RestartGame",
-    };
-
     public static void Run(string line)
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -80,11 +73,13 @@ public static class Commands
         menu.input.GetComponent<PlayerRecord>().SaveName();
     }
 
+    /// <summary>Calls a handler whose button or toggle is on the screen, on its script.</summary>
     static void Click(string name, string arg)
     {
         MonoBehaviour script = Host.FindAll<MainMenuUIControl>().FirstOrDefault();
         script = script ?? Host.FindAll<CubeMananger>().FirstOrDefault();
-        MethodInfo handler = Array.IndexOf(handlers, name) < 0 ? null : script?.GetType().GetMethod(name);
+        bool onScreen = Scenes.buttons.TryGetValue(name, out GameObject button) && button && button.activeInHierarchy;
+        MethodInfo handler = onScreen ? script?.GetType().GetMethod(name) : null;
         if (handler == null)
         {
             Console.WriteLine("nothing to click by that name here: " + name);

@@ -18,6 +18,9 @@ public static class Scenes
     /// <summary>The open scene's panels, for "show".</summary>
     public static readonly List<GameObject> panels = new List<GameObject>();
 
+    /// <summary>Each handler of the open scene, by the object its button or toggle sits on.</summary>
+    public static readonly Dictionary<string, GameObject> buttons = new Dictionary<string, GameObject>();
+
     public static void Register()
     {
         Host.AddScene("MainMenu", BuildMainMenu);
@@ -42,6 +45,7 @@ public static class Scenes
     static void BuildMainMenu()
     {
         panels.Clear();
+        buttons.Clear();
         new GameObject("AAManager").AddComponent<AAManager>();
 
         // Built inactive and wired first, so that Awake sees every field set, as in a loaded scene.
@@ -53,7 +57,6 @@ public static class Scenes
         menu.scoreSlider = Add<Image>(canvas, "ScoreSlider");
         menu.input = Add<InputField>(canvas, "NameInput");
         menu.input.gameObject.AddComponent<PlayerRecord>().nameInput = menu.input;
-        menu.shakeToggle = Add<Toggle>(canvas, "ShakeToggle");
         menu.startbtn = Child(canvas, "StartButton");
         menu.roleSet = Child(canvas, "RoleSet");
         for (int i = 0; i < Skins; i++)
@@ -63,14 +66,22 @@ public static class Scenes
         menu.selectRoleButton = Child(canvas, "SkinButton");
         menu.selectRoleBottom = Child(canvas, "SkinPanel", false);
         menu.setRoot = Child(canvas, "SettingsPanel", false);
+        menu.shakeToggle = Add<Toggle>(menu.setRoot, "ShakeToggle");
         menu.noAdsButton = Child(canvas, "NoAdsButton");
         panels.AddRange(new[] { menu.selectRoleBottom, menu.setRoot, menu.noAdsButton });
+        buttons["GotoPlay"] = menu.startbtn;
+        buttons["OpenSelectRole"] = menu.selectRoleButton;
+        buttons["SelectRole"] = buttons["SaveSelectRole"] = buttons["CloseSelectRole"] = menu.selectRoleBottom;
+        buttons["OnClickSettingBtn"] = canvas;
+        buttons["OnShakeSettingToogle"] = menu.shakeToggle.gameObject;
+        buttons["OnClickNoAdsBtn"] = menu.noAdsButton;
         canvas.SetActive(true);
     }
 
     static void BuildGameLogic()
     {
         panels.Clear();
+        buttons.Clear();
         var camera = new GameObject("Main Camera");
         camera.SetActive(false);
         camera.transform.position = new Vector3(0, 0, -10);
@@ -106,6 +117,9 @@ public static class Scenes
         game.gameOverScore = Add<Text>(game.GameOverUI, "GameOverScore");
         game.gameOverScoreSlider = Add<Image>(game.GameOverUI, "GameOverScoreSlider");
         panels.AddRange(new[] { game.IsContinue, game.GameOverUI });
+        buttons["ClickAdd"] = game.AddLifeButton.gameObject;
+        buttons["ClickGiveUp"] = game.IsContinue;
+        buttons["RestartGame"] = game.GameOverUI;
 
         game.tipsRoot = Child(hud, "Tips").transform;
         game.tipUiRes = Host.Prefab("Tip", typeof(RectTransform), typeof(TipsUi));

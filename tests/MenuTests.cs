@@ -66,14 +66,14 @@ public class MenuTests
     {
         MainMenuUIControl menu = Play.Open();
 
-        menu.OnClickSettingBtn();
+        Commands.Run("click OnClickSettingBtn");
         Assert.True(menu.setRoot.activeSelf);
-        menu.OnClickSettingBtn();
-        Assert.False(menu.setRoot.activeSelf);
-
         Commands.Run("click OnShakeSettingToogle true");
         Assert.True(menu.shakeToggle.isOn);
         Assert.Equal(1, PlayerPrefs.GetInt("IsOpenShake"));
+
+        Commands.Run("click OnClickSettingBtn");
+        Assert.False(menu.setRoot.activeSelf);
     }
 
     [Fact]
