@@ -95,25 +95,23 @@ public class UnlockTests
         Assert.True(new BoxData(0, "Free", UnlockCondition.Free, "", 0).IsUnlock);
 
         var kills = new BoxData(5, "Kills", UnlockCondition.KillNum, "", 20);
-        kills.SetData(19, 0);
-        kills.Unlock();
-        Assert.False(kills.IsUnlock);
-        kills.SetData(20, 0);
-        kills.Unlock();
-        Assert.True(kills.IsUnlock);
-
+        Assert.False(UnlocksWith(kills, 19, 0));
+        Assert.True(UnlocksWith(kills, 20, 0));
         var zeroKill = new BoxData(7, "ZeroKill", UnlockCondition.CoverMapZeroKill, "", 20);
-        zeroKill.SetData(25, 1);
-        zeroKill.Unlock();
-        Assert.False(zeroKill.IsUnlock);
-        zeroKill.SetData(25, 0);
-        zeroKill.Unlock();
-        Assert.True(zeroKill.IsUnlock);
+        Assert.False(UnlocksWith(zeroKill, 25, 1));
+        Assert.True(UnlocksWith(zeroKill, 25, 0));
 
         kills.Save();
         var loaded = new BoxData(5, "Kills", UnlockCondition.KillNum, "", 20);
         Assert.True(loaded.IsUnlock);
         Assert.Equal(20, loaded.CurUnlockNum1);
+    }
+
+    static bool UnlocksWith(BoxData box, float value1, float value2)
+    {
+        box.SetData(value1, value2);
+        box.Unlock();
+        return box.IsUnlock;
     }
 
     static UnlockManager Fresh()
