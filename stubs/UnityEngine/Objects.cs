@@ -62,7 +62,7 @@ namespace UnityEngine
         public Transform transform { get; private set; }
         public GameObject gameObject { get { return this; } }
 
-        /// <summary>A new GameObject is live in the scene; a RectTransform in the list replaces its Transform.</summary>
+        /// <summary>A new GameObject is live in the scene; typeof(RectTransform) in the list replaces its Transform.</summary>
         public GameObject(string name, params Type[] types)
         {
             this.name = name;
@@ -70,8 +70,6 @@ namespace UnityEngine
             transform.gameObject = this;
             components.Add(transform);
             Host.roots.Add(this);
-            foreach (Type t in types)
-                if (t != typeof(RectTransform)) AddComponent(t);
         }
 
         public bool activeSelf { get { return _activeSelf; } }
