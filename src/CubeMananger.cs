@@ -415,7 +415,7 @@ public class CubeMananger : MonoBehaviour
         // Sorts cubes in place by score, highest first. IsSameObj relies on cubes[0] being the
         // leader.
         cubes.Sort(delegate (CubePlayer a, CubePlayer b) {
-            return a.score < b.score ? 1 : -1;
+            return b.score.CompareTo(a.score);
         });
         if (cubes.Count > 0)
         {
@@ -572,6 +572,7 @@ public class CubeMananger : MonoBehaviour
         if (player != null)
         {
             player.Revive();
+            _CDTime = 5;
             if (IsContinue.activeSelf)
             {
                 IsContinue.SetActive(false);

@@ -97,6 +97,11 @@ public class CubePlayer : MonoBehaviour
 			XSingleton<UnlockManager>.Instance.AddIsKillKing();
 		}
 		CubeMananger.Instance.RemoveCube(this);
+		// The copy made in the first Update is this cube's own, so it goes with the cube.
+		if (!runOnce)
+		{
+			Destroy(cubeRender.sharedMaterial);
+		}
 	}
 
 	void Update()
@@ -122,7 +127,7 @@ public class CubePlayer : MonoBehaviour
 
 			// The material is copied so this SetColor tints only this cube and not every renderer
 			// that shares the asset.
-			cubeRender.material = Instantiate (cubeRender.material);
+			cubeRender.material = Instantiate (cubeRender.sharedMaterial);
 			if (changeColor)
 			{
 				rm.mat.SetColor("_Color", color);

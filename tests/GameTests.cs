@@ -91,12 +91,12 @@ public class GameTests
         Play.Frames(30);
         CubePlayer player = game.player;
         player.isDead = true;
-        Play.Frames(40);
+        Play.Frames(70);
 
         Assert.False(player.gameObject.activeSelf);
         Assert.True(game.IsContinue.activeSelf);
         Assert.True(game.AddLifeButton.interactable);
-        Assert.Equal("4", game.IsContinueCDText.text);
+        Assert.Equal("3", game.IsContinueCDText.text);
 
         Commands.Run("click ClickAdd");
         for (int i = 0; i < 20 && !player.gameObject.activeSelf; i++) Play.Frames(1);
@@ -106,6 +106,8 @@ public class GameTests
         Assert.Equal(1f, XSingleton<UnlockManager>.Instance.Boxes[6].CurUnlockNum1);
 
         player.isDead = true;
+        Play.Frames(40);
+        Assert.Equal("4", game.IsContinueCDText.text);
         Play.Frames(200);
         Assert.False(game.IsContinue.activeSelf);
         Assert.True(game.GameOverUI.activeSelf);
@@ -171,6 +173,13 @@ public class GameTests
         Play.Frames(1);
         Assert.StartsWith("Player ", game.score1.text);
         Assert.False(game.score4Ui.activeSelf);
+
+        // A board of more than sixteen cubes, all on one score, still sorts.
+        while (opponents.Count < 17) opponents.Add(Object.Instantiate(game.AiPrefab).GetComponent<CubePlayer>());
+        Play.Frames(2);
+        foreach (CubePlayer cube in opponents) cube.score = 20000;
+        Play.Frames(1);
+        Assert.EndsWith(" 254.65%", game.score1.text);
     }
 
     [Fact]

@@ -81,6 +81,7 @@ namespace UnityEngine
         public bool enabled = true;
         public Material[] materials = new Material[1];
         public Material material { get { return materials[0]; } set { materials[0] = value; } }
+        public Material sharedMaterial { get { return materials[0]; } }
     }
 
     public class MeshRenderer : Renderer { }
