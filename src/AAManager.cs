@@ -75,19 +75,19 @@ public class AAManager : MonoBehaviour
 		if (!BoxIO.Utils.IsRemovedAds())
 		{
 			yield return new WaitForSeconds(1f);
-			DCGBannerAds.ShowAd("ADV", "31001", BannerAd.POSTION_BOTTOM);
+			DCGBannerAds.ShowAd("ADV", SlotId_01, BannerAd.POSTION_BOTTOM);
 		}
 		yield return new WaitForSeconds(0.5f);
-		DCGInterstitialAds.LoadAd("ADV", "31002");
+		DCGInterstitialAds.LoadAd("ADV", SlotId_02);
 		yield return new WaitForSeconds(0.5f);
-		DCGRewardsAds.LoadRewardAd("ADV", "31003");
+		DCGRewardsAds.LoadRewardAd("ADV", SlotId_03);
 		BoxIO.Utils.Log("DelayLoadAds ", "green");
 	}
 
 	public void rewardAdOnLoadSuccess(string slotId)
 	{
 		BoxIO.Utils.Log("rewardAdOnLoadSuccess " + slotId, "green");
-		if (slotId.Equals("31003"))
+		if (slotId.Equals(SlotId_03))
 		{
 			_is_ad_03_load_success = true;
 		}
@@ -107,7 +107,7 @@ public class AAManager : MonoBehaviour
 	/// </summary>
 	public void rewardAdOnShowFinish(string slotId, bool shouldReward)
 	{
-		if (slotId.Equals("31003"))
+		if (slotId.Equals(SlotId_03))
 		{
 			if (shouldReward)
 			{
@@ -129,7 +129,7 @@ public class AAManager : MonoBehaviour
 	public void interAdOnLoadSuccess(string slotId)
 	{
 		BoxIO.Utils.Log("interAdOnLoadSuccess " + slotId, "green");
-		if (slotId.Equals("31002"))
+		if (slotId.Equals(SlotId_02))
 		{
 			_is_ad_02_load_success = true;
 		}
@@ -145,7 +145,7 @@ public class AAManager : MonoBehaviour
 	/// </summary>
 	public void interAdOnClose(string slotId)
 	{
-		if (slotId.Equals("31002"))
+		if (slotId.Equals(SlotId_02))
 		{
 			SceneManager.LoadScene("MainMenu");
 			_is_ad_02_load_success = false;
@@ -160,7 +160,7 @@ public class AAManager : MonoBehaviour
 	public void bannerAdOnLoadSuccess(string slotId)
 	{
 		BoxIO.Utils.Log("bannerAdOnLoadSuccess " + slotId, "green");
-		if (slotId.Equals("31001"))
+		if (slotId.Equals(SlotId_01))
 		{
 			_is_ad_01_load_success = true;
 		}
@@ -179,9 +179,9 @@ public class AAManager : MonoBehaviour
 	/// </summary>
 	public void bannerAdOnClose(string slotId)
 	{
-		if (!BoxIO.Utils.IsRemovedAds() && slotId.Equals("31001"))
+		if (!BoxIO.Utils.IsRemovedAds() && slotId.Equals(SlotId_01))
 		{
-			DCGBannerAds.ShowAd("ADV", "31001", BannerAd.POSTION_BOTTOM);
+			DCGBannerAds.ShowAd("ADV", SlotId_01, BannerAd.POSTION_BOTTOM);
 		}
 	}
 

@@ -87,18 +87,18 @@ public class CubeMananger : MonoBehaviour
         {
             if (!AAManager.instance._is_ad_01_load_success)
             {
-                DCGBannerAds.ShowAd ("ADV", "31001", BannerAd.POSTION_BOTTOM);
+                DCGBannerAds.ShowAd ("ADV", AAManager.SlotId_01, BannerAd.POSTION_BOTTOM);
             }
 
             if (!AAManager.instance._is_ad_02_load_success )
             {
-                DCGInterstitialAds.LoadAd ("ADV", "31002");
+                DCGInterstitialAds.LoadAd ("ADV", AAManager.SlotId_02);
             }
         }
 
         if (!AAManager.instance._is_ad_03_load_success)
         {
-            DCGRewardsAds.LoadRewardAd ("ADV", "31003");
+            DCGRewardsAds.LoadRewardAd ("ADV", AAManager.SlotId_03);
         }
     }
 
@@ -544,7 +544,7 @@ public class CubeMananger : MonoBehaviour
         if (AAManager.instance.SetAdvOne() && !BoxIO.Utils.IsRemovedAds())
         {
             // When the interstitial path is taken, this method does not load MainMenu.
-            AAManager.instance.PublicPutADV("31002");
+            AAManager.instance.PublicPutADV(AAManager.SlotId_02);
         }
         else
         {
@@ -557,7 +557,7 @@ public class CubeMananger : MonoBehaviour
         // Without a loaded reward ad, the button falls back to restarting.
         if (AAManager.instance._is_ad_03_load_success)
         {
-            AAManager.instance.PublicPutADVB("31003");
+            AAManager.instance.PublicPutADVB(AAManager.SlotId_03);
         }
         else
         {

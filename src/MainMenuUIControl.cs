@@ -74,7 +74,7 @@ public class MainMenuUIControl : MonoBehaviour
     void OnEnable()
     {
 		if (!AAManager.instance._is_ad_01_load_success && !BoxIO.Utils.IsRemovedAds()) {
-			DCGBannerAds.ShowAd ("ADV", "31001", BannerAd.POSTION_BOTTOM);
+			DCGBannerAds.ShowAd ("ADV", AAManager.SlotId_01, BannerAd.POSTION_BOTTOM);
 		}
 	}
 
@@ -167,7 +167,7 @@ public class MainMenuUIControl : MonoBehaviour
         BoxIO.Utils.Log("You Purchased Succeed", "green");
         noAdsButton.gameObject.SetActive(false);
 		BoxIO.Utils.SetRemoveAds ();
-		DCGBannerAds.DestroyAd("ADV", "31001");
+		DCGBannerAds.DestroyAd("ADV", AAManager.SlotId_01);
     }
 
 	public void OnShakeSettingToogle (bool value) 
