@@ -52,24 +52,24 @@ public class AiControllor : MonoBehaviour
 		{
 			time = 0f;
 			CubePlayer player = CubeMananger.Instance.player;
-			if ((bool)player)
+			if (player)
 			{
-				Vector2 vector = player.pos - cubePlayer.pos;
-				Vector2 normalized = vector.normalized;
-				float magnitude = vector.magnitude;
+				Vector2 toPlayer = player.pos - cubePlayer.pos;
+				Vector2 toPlayerDir = toPlayer.normalized;
+				float distance = toPlayer.magnitude;
 				// With a unit-length forward this is a cosine: 0.7 means the player is within
 				// about 45° ahead.
-				float num = Vector2.Dot(normalized, cubePlayer.forward);
-				if (magnitude <= (float)killPlayerDistance && num > killPlayerAngle)
+				float facing = Vector2.Dot(toPlayerDir, cubePlayer.forward);
+				if (distance <= killPlayerDistance && facing > killPlayerAngle)
 				{
 					// The sign of this 2D cross product tells which side of forward the player is
 					// on. Zero means directly in line.
-					float num2 = cubePlayer.forward.x * normalized.y - cubePlayer.forward.y * normalized.x;
-					if (num2 > 0f)
+					float side = cubePlayer.forward.x * toPlayerDir.y - cubePlayer.forward.y * toPlayerDir.x;
+					if (side > 0f)
 					{
 						cubePlayer.action = CubePlayer.Action.ROTATE_CLOCKWISE;
 					}
-					else if (num2 < 0f)
+					else if (side < 0f)
 					{
 						cubePlayer.action = CubePlayer.Action.ROTATE_COUNTER_CLOCKWISE;
 					}
@@ -81,17 +81,17 @@ public class AiControllor : MonoBehaviour
 					return;
 				}
 			}
-			int num3 = Random.Range(0, totalWeight);
+			int pick = Random.Range(0, totalWeight);
 			// totalWeight stays fixed while turnLeft shrinks, so straight gains the freed slots.
 			// With 10/10/3, after one left: left 0–8, right 9–18, straight 19–22.
-			if (num3 < turnLeft)
+			if (pick < turnLeft)
 			{
 				turnLeft--;
 				turnRight = turnRightWeight;
 				cubePlayer.action = CubePlayer.Action.ROTATE_COUNTER_CLOCKWISE;
 				overTime = Random.Range(0.2f, 0.4f);
 			}
-			else if (num3 - turnLeft < turnRight)
+			else if (pick - turnLeft < turnRight)
 			{
 				turnLeft = turnLeftWeight;
 				turnRight--;
