@@ -41,9 +41,9 @@ public class AAManager : MonoBehaviour
 		}
 		else
 		{
-			Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
-		Object.DontDestroyOnLoad(base.gameObject);
+		DontDestroyOnLoad(gameObject);
 	}
 
 	private void Start()
@@ -193,7 +193,7 @@ public class AAManager : MonoBehaviour
 		return countNum % 2 != 0;
 	}
 
-	private IEnumerator PutADV(string Slotid)
+	private IEnumerator DelayShowInterstitialAd(string Slotid)
 	{
 		// If nothing is loaded this does nothing and does not retry.
 		if (_is_ad_02_load_success)
@@ -203,7 +203,7 @@ public class AAManager : MonoBehaviour
 		}
 	}
 
-	private IEnumerator PutADVB(string Slotid)
+	private IEnumerator DelayShowRewardAd(string Slotid)
 	{
 		if (_is_ad_03_load_success)
 		{
@@ -212,13 +212,13 @@ public class AAManager : MonoBehaviour
 		}
 	}
 
-	public void PublicPutADV(string Slotid)
+	public void ShowInterstitialAd(string Slotid)
 	{
-		StartCoroutine(PutADV(Slotid));
+		StartCoroutine(DelayShowInterstitialAd(Slotid));
 	}
 
-	public void PublicPutADVB(string Slotid)
+	public void ShowRewardAd(string Slotid)
 	{
-		StartCoroutine(PutADVB(Slotid));
+		StartCoroutine(DelayShowRewardAd(Slotid));
 	}
 }

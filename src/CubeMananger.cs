@@ -544,7 +544,7 @@ public class CubeMananger : MonoBehaviour
         if (AAManager.instance.SetAdvOne() && !BoxIO.Utils.IsRemovedAds())
         {
             // When the interstitial path is taken, this method does not load MainMenu.
-            AAManager.instance.PublicPutADV(AAManager.SlotId_02);
+            AAManager.instance.ShowInterstitialAd(AAManager.SlotId_02);
         }
         else
         {
@@ -557,7 +557,7 @@ public class CubeMananger : MonoBehaviour
         // Without a loaded reward ad, the button falls back to restarting.
         if (AAManager.instance._is_ad_03_load_success)
         {
-            AAManager.instance.PublicPutADVB(AAManager.SlotId_03);
+            AAManager.instance.ShowRewardAd(AAManager.SlotId_03);
         }
         else
         {
