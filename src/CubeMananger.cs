@@ -202,12 +202,12 @@ public class CubeMananger : MonoBehaviour
                     // While the player is outside its area, the overall chances are 10% within 10
                     // units and 22.5% (0.9 × 0.25) within 20 units. Otherwise the 30-unit spawn is
                     // kept.
-                    p = (Vector2)player.pos + Random.insideUnitCircle * 10;
+                    p = player.pos + Random.insideUnitCircle * 10;
                     //  Or 25% chance to be born near the player
                 }
                 else if (Random.Range(0, 4) < 1)
                 {
-                    p = (Vector2)player.pos + Random.insideUnitCircle * 20;
+                    p = player.pos + Random.insideUnitCircle * 20;
                 }
             }
 

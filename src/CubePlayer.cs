@@ -212,7 +212,7 @@ public class CubePlayer : MonoBehaviour
 
 				time = 0;
 				prePos = pos;
-				pos += (Vector2)forward * speed;
+				pos += forward * speed;
 
                 float circleRange = CubeMananger.Instance.circleRange;
                 //检查是否超出边界
@@ -230,14 +230,14 @@ public class CubePlayer : MonoBehaviour
                             // This is the 2D cross product of the heading and the actual movement.
                             // Its sign gives the side, and asin of it gives the angle that makes
                             // the heading follow the rim.
-                            float cosVal1 = (forward.x * curDir.y) - (forward.y * curDir.x);
+                            float sinVal = (forward.x * curDir.y) - (forward.y * curDir.x);
                             //注意拿到的asin 弧度是逆时针的弧度 旋转是顺时针 旋转的角度的时候需要相反
-                            float f1 = Mathf.Abs(Mathf.Asin(cosVal1) * Mathf.Rad2Deg);
-                            if (cosVal1 > 0)
+                            float f1 = Mathf.Abs(Mathf.Asin(sinVal) * Mathf.Rad2Deg);
+                            if (sinVal > 0)
                             {
                                 angle += f1;
                             }
-                            else if (cosVal1 < 0)
+                            else if (sinVal < 0)
                             {
                                 angle -= f1;                                
                             }
@@ -247,7 +247,6 @@ public class CubePlayer : MonoBehaviour
                         // The cube is placed where the ray from prePos along forward meets the
                         // circle. Example: R=10, prePos=(0,9.9), forward=(0,1) gives projDist=0,
                         // halfChordDist=10, pos=(0,10).
-                        Vector2 tempfd = forward;
                         Vector2 RightDir = new Vector2(-forward.y, forward.x);
 
                         //projDist为RightDir方向 与 prePos向量 的投影值
@@ -257,13 +256,13 @@ public class CubePlayer : MonoBehaviour
                         // Max(...,0) keeps rounding from putting a negative number under the
                         // square root.
                         float halfChordDist = Mathf.Sqrt(Mathf.Max((circleRange * circleRange) - (projDist * projDist), 0));
-                        Vector2 cross = proj + (tempfd * halfChordDist);
+                        Vector2 cross = proj + (forward * halfChordDist);
                         pos = cross;
                     }
 				}
 
 				cubeObject.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
-				cube.transform.position = (Vector3)pos;
+				cube.transform.position = pos;
 
 				// Steps of 0.02 or less skip the territory and self-crossing checks. At speed
 				// 0.15, only rim clamping produces such short steps.
@@ -553,15 +552,15 @@ public class CubePlayer : MonoBehaviour
 				if (edges.Count >= 2)
 				{
                     
-                    Vector3 temp = Vector3.zero;
+                    Vector3 entryPoint = Vector3.zero;
 					int index = 0;
-					Vector3 temp2 = Vector3.zero;
+					Vector3 exitPoint = Vector3.zero;
 					int index2 = 0;
 					// The first and last trail segments must both cross the boundary: index is the
 					// entry edge and index2 is the exit edge. Otherwise the loop is discarded and
 					// only the trail is cleared.
-					if (FillCloseGraphicsWithTriangles.GetIntersectionPoint(rm.Vertices, edges[edges.Count - 1], edges[edges.Count - 2], ref temp, ref index)
-						&& FillCloseGraphicsWithTriangles.GetIntersectionPoint(rm.Vertices, edges[0], edges[1], ref temp2, ref index2))
+					if (FillCloseGraphicsWithTriangles.GetIntersectionPoint(rm.Vertices, edges[edges.Count - 1], edges[edges.Count - 2], ref entryPoint, ref index)
+						&& FillCloseGraphicsWithTriangles.GetIntersectionPoint(rm.Vertices, edges[0], edges[1], ref exitPoint, ref index2))
 					{
 						outterList1.Clear();
 						outterList2.Clear();
@@ -570,8 +569,8 @@ public class CubePlayer : MonoBehaviour
 						// building the loops, then restored before the cut.
 						Vector3 pos1 = edges[0];
 						Vector3 pos2 = edges[edges.Count - 1];
-						edges[0] = temp2;
-						edges[edges.Count - 1] = temp;
+						edges[0] = exitPoint;
+						edges[edges.Count - 1] = entryPoint;
 						int searchIndex = index;
 						// outterList1 is the boundary from the entry edge to the exit edge, then
 						// the trail forwards. outterList2 is the rest of the boundary, then the

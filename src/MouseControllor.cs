@@ -57,24 +57,24 @@ public class MouseControllor : MonoBehaviour
 					} 
 					else 
 					{
-                        Vector2 temp = (Input.mousePosition - firstMousePos).normalized;
-                        if (temp.magnitude > 0)
+                        Vector2 dragDir = (Input.mousePosition - firstMousePos).normalized;
+                        if (dragDir.magnitude > 0)
                         {
                             //速度方向与目标方向垂直方向的点乘，正的话逆时针负的话得顺时针
-                            float cosVal1 = (cubePlayer.forward.x * temp.y) - (cubePlayer.forward.y * temp.x);
+                            float sinVal = (cubePlayer.forward.x * dragDir.y) - (cubePlayer.forward.y * dragDir.x);
                             //速度方向与目标方向的点乘
-                            float cosVal2 = (cubePlayer.forward.x * temp.x) + (cubePlayer.forward.y * temp.y);
+                            float cosVal = (cubePlayer.forward.x * dragDir.x) + (cubePlayer.forward.y * dragDir.y);
 
 
-                            if (cosVal1 >= 0)
+                            if (sinVal >= 0)
                             {
                                 //通过计算向量的夹角来控制方向
-                                cubePlayer.curDeltaAngle = Mathf.Abs(Mathf.Acos(cosVal2 * 0.9999f)) * Mathf.Rad2Deg;
+                                cubePlayer.curDeltaAngle = Mathf.Abs(Mathf.Acos(cosVal * 0.9999f)) * Mathf.Rad2Deg;
                                 cubePlayer.action = CubePlayer.Action.ROTATE_CLOCKWISE;
                             }
-                            else if (cosVal1 < 0)
+                            else if (sinVal < 0)
                             {
-                                cubePlayer.curDeltaAngle = Mathf.Abs(Mathf.Acos(cosVal2 * 0.9999f)) * Mathf.Rad2Deg;
+                                cubePlayer.curDeltaAngle = Mathf.Abs(Mathf.Acos(cosVal * 0.9999f)) * Mathf.Rad2Deg;
                                 cubePlayer.action = CubePlayer.Action.ROTATE_COUNTER_CLOCKWISE;
                             }
                         }
