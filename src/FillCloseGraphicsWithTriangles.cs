@@ -594,9 +594,9 @@ public static class FillCloseGraphicsWithTriangles
         Vector3 cut = cutPos2 - cutPos1;
         cut.Normalize();
         int minpos = 0;
-        int pmospos = 0;
+        int maxpos = 0;
         var mindis = Vector3.Dot(cut, hitPoints[0]);
-        var pmosdis = mindis;
+        var maxdis = mindis;
         for (int i = 1; i < hitPoints.Count; ++i)
         {
             var dis = Vector3.Dot(cut, hitPoints[i]);
@@ -606,26 +606,26 @@ public static class FillCloseGraphicsWithTriangles
                 mindis = dis;
             }
 
-            if (dis > pmosdis)
+            if (dis > maxdis)
             {
-                pmospos = i;
-                pmosdis = dis;
+                maxpos = i;
+                maxdis = dis;
             }
         }
 
         outterTriangleEdge.Add(hitPoints[minpos]);
         int minIndex = indexs[minpos];
-        int pmosIndex = indexs[pmospos];
+        int maxIndex = indexs[maxpos];
         // The outer piece walks from the first hit's edge end up to, not including, the last hit's
         // edge end, and the inner piece walks the rest of the ring. With one hit both walks are
         // empty and each piece holds that point twice.
-        for (int i = minIndex; i != pmosIndex; i = (i + 1) % triangleEdge.Count)
+        for (int i = minIndex; i != maxIndex; i = (i + 1) % triangleEdge.Count)
         {
             outterTriangleEdge.Add(triangleEdge[i]);
         }
-        outterTriangleEdge.Add(hitPoints[pmospos]);
-        innerTriangleEdge.Add(hitPoints[pmospos]);
-        for (int i = pmosIndex; i != minIndex; i = (i + 1) % triangleEdge.Count)
+        outterTriangleEdge.Add(hitPoints[maxpos]);
+        innerTriangleEdge.Add(hitPoints[maxpos]);
+        for (int i = maxIndex; i != minIndex; i = (i + 1) % triangleEdge.Count)
         {
             innerTriangleEdge.Add(triangleEdge[i]);
         }

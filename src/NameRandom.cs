@@ -18,10 +18,10 @@ public class NameRandom : MonoBehaviour
 	}
 	public void Reset()
 	{
-		needRest = true;
+		needReset = true;
 	}
 	private List<int> indexs = new List<int>();
-	private bool needRest = true;
+	private bool needReset = true;
 	/// <summary>
 	/// Hands out names without repeats until the pool is empty, then refills it. Reset forces a
 	/// refill. With no TextFile it returns "".
@@ -35,13 +35,13 @@ public class NameRandom : MonoBehaviour
         }
 		if(stringLines != null)
 		{
-			if (needRest || indexs.Count == 0){
+			if (needReset || indexs.Count == 0){
 				indexs.Clear();
 				for (int i = 0; i < stringLines.Length; ++i)
 				{
 					indexs.Add(i);
 				}
-				needRest = false;
+				needReset = false;
 			}
 			int index = UnityEngine.Random.Range(0, indexs.Count);
 			string name = stringLines[indexs[index]];
