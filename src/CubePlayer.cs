@@ -599,24 +599,24 @@ public class CubePlayer : MonoBehaviour
 
 						FillCloseGraphicsWithTriangles.OptimizeTriangleEdge(outterList1);
 						FillCloseGraphicsWithTriangles.OptimizeTriangleEdge(outterList2);
-						double len = FillCloseGraphicsWithTriangles.PolygonSurface(outterList1);
-						double len2 = FillCloseGraphicsWithTriangles.PolygonSurface(outterList2);
+						double area1 = FillCloseGraphicsWithTriangles.PolygonSurface(outterList1);
+						double area2 = FillCloseGraphicsWithTriangles.PolygonSurface(outterList2);
 						rm.Vertices.Clear();
 						edges[0] = pos1;
 						edges[edges.Count - 1] = pos2;
 						// The larger area wins and becomes the score. When outterList2 wins, the
 						// trail is reversed to match the direction it has in that loop.
-						if (len < len2)
+						if (area1 < area2)
 						{
 							rm.Vertices.AddRange (outterList2);
 							edges.Reverse();
 
-							score = len2;
+							score = area2;
 						}
 						else
 						{
 							rm.Vertices.AddRange (outterList1);
-							score = len;
+							score = area1;
 
 						}
 						List<CubePlayer> playerRm = CubeMananger.Instance.FindAllRenderMeshesInCameraView(this);
